@@ -40,6 +40,7 @@ namespace SPIStdBaseWLib.Tests
                 new MachineName("corp", "pc1"),
                 new MachineName("CORP", "PC1"),
                 new MachineName("other", "pc1"),
+                new MachineName("PC1"),
                 new MachineName("pc2"),
                 new MachineName("Pc2")
             };
