@@ -95,6 +95,17 @@ namespace SPIStdBaseWLib.Tests
             Assert.Contains("Desc: boom (suffix)", Log);
             Assert.Contains("other thread line", Log);
             Assert.Contains("disk gone", Log);
+
+            SPIException Raised = Assert.Throws<SPIException>(() => SPI.SPI_ErrAttach(0
+                , ""
+                , true
+                , -1
+                , false
+                , SPIBase.EventSeverity.Unknown
+                , SPIBase.EventCategory.Unknown
+                , Error
+                , ""));
+            Assert.Same(Raised, SPI.SPI_ThreadException);
         }
 
         [Fact]

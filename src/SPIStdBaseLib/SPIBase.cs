@@ -109,6 +109,10 @@ namespace SPIStdBaseLib
                     + (Exception.StackTrace ?? StackTrace(true, 1))
                 , true
                 , false);
+            if (ReRaise)
+            {
+                throw Result;
+            }
         }
     }
 }
